@@ -1,0 +1,21 @@
+using obtaza_listeners;
+using fr_ixvitor_gind_model;
+using System;
+using System.Threading.Tasks;
+
+namespace obtaza
+{
+    public interface IEvents
+    {
+        Task<RealSensor[]> findSensorsByProtocol(Protocol protocol);
+
+        Task<Boolean> startSensors(RealSensor[] sensor);
+        Task<Boolean> stopSensors(RealSensor[] sensor);
+        Task<Boolean> startSensor(RealSensor sensor);
+        Task<Boolean> stopSensor(RealSensor sensor);
+
+        Task<Boolean> sendEventOnJSONConnector(RealSensor sensor, position1 position = null, dataBody bodyEvent = null, dataPresence presenceEvent = null, dataSmoke smokeEvent = null);
+
+        Boolean isSimulation();
+    }
+}

@@ -1,0 +1,16 @@
+using fr_ixvitor_gind_model;
+using System;
+using System.Threading.Tasks;
+
+namespace obtaza
+{
+    public interface ITasks
+    {
+        String getRioxoAddress();
+
+        Task<getTasksResponseTaskWithStatus[]> getTodoList(user user);
+
+        Task<bool> updateTask(task task, String userId, StatusType2 statusTask);
+
+    }
+}

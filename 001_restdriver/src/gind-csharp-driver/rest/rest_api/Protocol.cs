@@ -1,0 +1,11 @@
+namespace obtaza
+{
+    public enum Protocol
+    {
+
+        WSN,
+        TWITTER,
+        JSON_Connector,
+        UNDEFINED
+    }
+}

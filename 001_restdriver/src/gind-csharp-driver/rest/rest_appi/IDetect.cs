@@ -1,0 +1,11 @@
+using fr_ixvitor_gind_model;
+using System;
+using System.Threading.Tasks;
+
+namespace obtaza
+{
+    public interface IDetect
+    {
+        Task<detectResponse> detect(DetectionStrategy strategy, String processInstanceId);
+    }
+}

@@ -1,0 +1,8 @@
+namespace obtaza
+{
+    public enum ProjectMode
+    {
+        Real,
+        Simulate
+    }
+}

@@ -1,0 +1,45 @@
+using obtaza;
+using fr_ixvitor_gind_model;
+using System;
+using System.Net.Http;
+using belsaza;
+
+namespace obtaza_app
+{
+    public class AppTask
+    {
+
+        private task task;
+        private ITasks driverTasks;
+        public StatusType2 status { get; set; }
+        public AppUser user {get ;}
+
+        public AppTask(task task, AppUser user)
+        {
+            this.task = task;
+            this.user = user;
+            this.driverTasks = user.driverTask;
+        }
+       
+        public String getId()
+        {
+            return task.taskId;
+        }
+
+        public String getUserId()
+        {
+            return user.user.userId;
+        }
+
+        public task getTask()
+        {
+            return task;
+        }
+      
+        public void updateTask()
+        {
+            driverTasks.updateTask(task, user.getId(), status);
+            this.status = status;
+        }
+    }
+}

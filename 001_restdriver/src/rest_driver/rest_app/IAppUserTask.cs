@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace obtaza_app
+{
+    public interface IAppUserTask
+    {
+        Task<List<AppUser>> refreshUsers();
+    }
+}

@@ -1,0 +1,13 @@
+using fr_ixvitor_gind_model;
+using fr_ixvitor_gind_websocket;
+using System;
+
+namespace obtaza
+{
+    public  interface ProcessStrategy
+    {
+        String getName();
+        processGeneratorInstance getProcessGeneratorInstance();
+        property[] getSpecificInputs();
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace fr_ixvitor_evremex_model
+{
+    [Serializable]
+    [GeneratedCode("xsd", "4.8.3928.0")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true, Namespace = "http://www.ixvitor.evremex.fr/EventType")]
+    public class unpublishModelEventModelEdges
+    {
+        private edge edgeField;
+
+        [XmlElement(Namespace = "http://www.evremex.ixvitor.fr/modeler/genericModel")]
+        public edge edge
+        {
+            get => edgeField;
+            set => edgeField = value;
+        }
+    }
+}

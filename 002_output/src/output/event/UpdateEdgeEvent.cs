@@ -1,0 +1,54 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace fr_ixvitor_evremex_model
+{
+    [Serializable]
+    [GeneratedCode("xsd", "4.8.3928.0")]
+    [DebuggerStepThrough]
+    [DesignerCategory("code")]
+    [XmlType(AnonymousType = true, Namespace = "http://www.ixvitor.evremex.fr/EventType")]
+    [XmlRoot("updateEdgeEvent", Namespace = "http://www.ixvitor.evremex.fr/EventType", IsNullable = false)]
+    public class updateEdgeEvent
+    {
+        private edge edgeField;
+        private string sourceNodeIdField;
+        private string targetNodeIdField;
+        private string collaborationNameField;
+        private string knowledgeSpaceNameField;
+
+        [XmlElement(Namespace = "http://www.evremex.ixvitor.fr/modeler/genericModel")]
+        public edge edge
+        {
+            get => edgeField;
+            set => edgeField = value;
+        }
+
+        public string sourceNodeId
+        {
+            get => sourceNodeIdField;
+            set => sourceNodeIdField = value;
+        }
+
+        public string targetNodeId
+        {
+            get => targetNodeIdField;
+            set => targetNodeIdField = value;
+        }
+
+        public string collaborationName
+        {
+            get => collaborationNameField;
+            set => collaborationNameField = value;
+        }
+
+        public string knowledgeSpaceName
+        {
+            get => knowledgeSpaceNameField;
+            set => knowledgeSpaceNameField = value;
+        }
+    }
+}
