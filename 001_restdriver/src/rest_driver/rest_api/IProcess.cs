@@ -1,5 +1,5 @@
 using obtaza_listeners;
-using fr_ixvitor_gind_model;
+using fr_ixvitor_evremex_model;
 using System;
 using System.Threading.Tasks;
 

@@ -1,5 +1,5 @@
 using belsaza;
-using fr_ixvitor_gind_model;
+using fr_ixvitor_evremex_model;
 using fr_ixvitor_gind_websocket;
 using ralnovik_websocket;
 using Newtonsoft.Json.Linq;

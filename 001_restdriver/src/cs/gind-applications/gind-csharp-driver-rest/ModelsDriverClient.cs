@@ -1,5 +1,5 @@
 using belsaza;
-using fr_ixvitor_gind_model;
+using fr_ixvitor_evremex_model;
 using ralnovik;
 using Newtonsoft.Json.Linq;
 using System;
@@ -83,7 +83,7 @@ namespace obtaza
         public async void push(genericModel model)
         {
             synchronizeRequest request = new synchronizeRequest();
-            request.extractionStatus = fr_ixvitor_gind_model.statusType.UNDEFINED;
+            request.extractionStatus = fr_ixvitor_evremex_model.statusType.UNDEFINED;
             request.publish = true;
             request.extract = false;
             request.domain = user.getUsecaseContext().getEffectiveDomain().name;
@@ -117,7 +117,7 @@ namespace obtaza
         public async Task<genericModel> pushpull(genericModel model, XmlQualifiedName packageQName = null)
         {
             synchronizeRequest request = new synchronizeRequest();
-            request.extractionStatus = fr_ixvitor_gind_model.statusType.UNDEFINED;
+            request.extractionStatus = fr_ixvitor_evremex_model.statusType.UNDEFINED;
             request.publish = true;
             request.extract = true;
             request.domain = user.getUsecaseContext().getEffectiveDomain().name;
@@ -156,7 +156,7 @@ namespace obtaza
         public async Task<genericModel> reload(XmlQualifiedName packageQName = null)
         {
             synchronizeRequest request = new synchronizeRequest();
-            request.extractionStatus = fr_ixvitor_gind_model.statusType.UNDEFINED;
+            request.extractionStatus = fr_ixvitor_evremex_model.statusType.UNDEFINED;
             request.publish = false;
             request.extract = true;
             request.domain = user.getUsecaseContext().getEffectiveDomain().name;

@@ -12,7 +12,7 @@ namespace obtaza
             return "Calcul a simple deviation of models based on F-Score methodology";
         }
 
-        public fr_ixvitor_gind_model.data2 getData()
+        public fr_ixvitor_evremex_model.data2 getData()
         {
             return null;
         }

@@ -3,7 +3,7 @@ using belsaza;
 using ralnovik;
 using ralnovik_websocket;
 using Newtonsoft.Json.Linq;
-using fr_ixvitor_gind_model;
+using fr_ixvitor_evremex_model;
 using System;
 using System.IO;
 using System.Net;

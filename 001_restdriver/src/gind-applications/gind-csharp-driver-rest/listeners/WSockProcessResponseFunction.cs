@@ -1,4 +1,4 @@
-using fr_ixvitor_gind_model;
+using fr_ixvitor_evremex_model;
 using fr_ixvitor_gind_websocket;
 using belsaza;
 using obtaza_app;
@@ -20,7 +20,7 @@ namespace obtaza_listeners
         public override void Run(message message)
         {
             JObject jsonResult = JObject.Parse(JSONMarshaller.unmarshall<fr_ixvitor_gind_websocket.getResult>(JObject.Parse(message.content)["getResult"].ToString()).jsonResult);
-            fr_ixvitor_gind_model.sendASyncResponse r = JSONMarshaller.unmarshall<fr_ixvitor_gind_model.sendASyncResponse>(((JObject)JObject.Parse(((JObject)jsonResult["event"]).ToString())[this.MethodNamePath]).ToString());
+            fr_ixvitor_evremex_model.sendASyncResponse r = JSONMarshaller.unmarshall<fr_ixvitor_evremex_model.sendASyncResponse>(((JObject)JObject.Parse(((JObject)jsonResult["event"]).ToString())[this.MethodNamePath]).ToString());
             this.onReceiveProcessResponse(r);
         }
     }

@@ -1,6 +1,6 @@
 using ralnovik;
 using System;
-using fr_ixvitor_gind_model;
+using fr_ixvitor_evremex_model;
 
 namespace obtaza
 {
@@ -10,7 +10,7 @@ namespace obtaza
         private agentHandler agentHandler;
         private int numberOfEventsReceived = 0;
 
-        public RealSensor(node node, agentHandler agentHandler)
+        public RealSensor(node node, agentHandler agentHandler = null)
         {
             this.node = node;
             this.agentHandler = agentHandler;
@@ -34,17 +34,17 @@ namespace obtaza
             return Protocol.UNDEFINED;
         }
 
-        public fr_ixvitor_gind_model.node getNode()
+        public fr_ixvitor_evremex_model.node getNode()
         {
             return node;
         }
 
-        public fr_ixvitor_gind_model.agentHandler getAgentHandler()
+        public fr_ixvitor_evremex_model.agentHandler getAgentHandler()
         {
             return agentHandler;
         }
 
-        public void setAgentHandler(fr_ixvitor_gind_model.agentHandler agentHandler)
+        public void setAgentHandler(fr_ixvitor_evremex_model.agentHandler agentHandler)
         {
             this.agentHandler = agentHandler;
         }

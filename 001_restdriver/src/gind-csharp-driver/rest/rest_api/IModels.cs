@@ -1,5 +1,5 @@
 using obtaza;
-using fr_ixvitor_gind_model;
+using fr_ixvitor_evremex_model;
 using obtaza_listeners;
 using System;
 using System.Xml;

@@ -240,7 +240,7 @@ namespace belsaza
                         foreach (JObject jsonAgent in jsonReports)
                         {
                             report tmpReport = new report();
-                            if (jsonAgent.ContainsKey("name") && jsonAgent.GetValue("name").HasValues)
+                            if (jsonAgent.ContainsKey("name") && jsonAgent.GetValue("name").Type != JTokenType.Null)
                             {
                                 tmpReport.name = jsonAgent["name"].ToString();
                             }
@@ -252,7 +252,7 @@ namespace belsaza
                                 tmpResult.analyticReport = unmarshall<analyticReport>(agent["analyticReport"].ToString());
                                 tmpReport.Item = tmpResult;
                             }
-                            else if (jsonAgent.ContainsKey("error") && jsonAgent.GetValue("error").HasValues)
+                            else if (jsonAgent.ContainsKey("error") && jsonAgent.GetValue("error").Type != JTokenType.Null)
                             {
                                 tmpReport.Item = jsonAgent["error"].ToString();
                             }
@@ -456,7 +456,7 @@ namespace belsaza
                 {
                     JObject item = JObject.Load(reader);
                     detectionReport = new detectionReport();
-                    if (item["name"].HasValues)
+                    if (item["name"] != null && item["name"].Type != JTokenType.Null)
                     {
                         detectionReport.name = (string)item["name"];
                     }
@@ -465,7 +465,7 @@ namespace belsaza
                         AnalyticDetectionReportType analyticDetectionReport = unmarshall<AnalyticDetectionReportType>(item["analyticDetectionReport"].ToString());                        
                         detectionReport.Item = analyticDetectionReport;
                     }
-                    if (item["error"].HasValues)
+                    if (item["error"] != null && item["error"].Type != JTokenType.Null)
                     {
                         detectionReport.Item = item["error"].ToString();
                     }
@@ -751,7 +751,7 @@ namespace belsaza
             graphItem.viewId = (string)iv["viewId"];
             try
             {
-                if (iv.ContainsKey("redesign") && iv.GetValue("redesign").HasValues)
+                if (iv.ContainsKey("redesign") && iv.GetValue("redesign").Type != JTokenType.Null)
                 {
                     graphItem.redesign = (bool)iv["redesign"];
                 }

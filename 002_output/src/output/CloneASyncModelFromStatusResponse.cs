@@ -1,0 +1,6 @@
+namespace fr_ixvitor_evremex_model
+{
+    public class cloneASyncModelFromStatusResponse
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace fr_ixvitor_evremex_model
+{
+    public enum ProcessStatusType
+    {
+        RUNNING,
+        PAUSED,
+        ENDED,
+        CANCELLED
+    }
+}

@@ -1,0 +1,9 @@
+namespace fr_ixvitor_evremex_model
+{
+    public enum SensorType
+    {
+        BODYSENSOR,
+        PRESENCESENSOR,
+        SMOKESENSOR
+    }
+}

@@ -1,0 +1,122 @@
+using fr_ixvitor_evremex_model;
+using obtaza;
+using obtaza_listeners_models;
+using ralnovik;
+using ralnovik_websocket;
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml;
+using Xunit;
+
+namespace backend_tests
+{
+    [Collection("stand-in")]
+    public class ModelTests
+    {
+        private StandInFixture fixture;
+
+        public ModelTests(StandInFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        [Fact]
+        public async Task modelsArePushedReadQueriedAndRemoved()
+        {
+            ModelsDriverClient models = (await fixture.driverIn("Flood")).modelDriver;
+            node truck = StandInFixture.newNode("Vehicle", "truck");
+            node boat = StandInFixture.newNode("Vehicle", "boat");
+            edge carries = new edge { id = Guid.NewGuid().ToString("N"), type = new XmlQualifiedName("carries", StandInFixture.CORE), source = truck.id, target = boat.id };
+
+            genericModel pulled = await models.pushpull(new genericModel { node = new[] { truck, boat }, edge = new[] { carries } });
+            Assert.Contains(pulled.node, n => n.id == truck.id && n.type.Name == "Vehicle" && n.type.Namespace == StandInFixture.CORE);
+            Assert.Contains(pulled.edge, e => e.id == carries.id && e.source == truck.id && e.target == boat.id);
+
+            node helicopter = StandInFixture.newNode("Vehicle", "helicopter");
+            models.push(new genericModel { node = new[] { helicopter } });
+            await StandInFixture.waitFor(async () => (await models.reload()).node.Any(n => n.id == helicopter.id));
+
+            Assert.Subset(new HashSet<string> { truck.id, boat.id, helicopter.id }, (await models.query("MATCH (v:Vehicle) RETURN v")).node.Select(n => n.id).ToHashSet());
+            node[] found = await models.getNodesByTypesAndOrProperties(new[] { truck.type }, new[] { new property { name = "name", value = "truck" } }, statusType.PERSISTED);
+            Assert.Equal(truck.id, Assert.Single(found).id);
+
+            Assert.Equal("boat", PropertyUtil.findPropertyByName("name", (await models.getNodeById(boat.id)).property).value);
+            Assert.Equal(boat.id, (await models.getEdgeById(carries.id)).target);
+            Assert.Equal(carries.id, (await models.removeEdgeById(carries.id)).id);
+            Assert.Equal(boat.id, (await models.removeNodeById(boat.id)).id);
+            Exception e = await Assert.ThrowsAsync<Exception>(() => models.getNodeById(boat.id));
+            Assert.StartsWith("NotFound: ", e.Message);
+            await Assert.ThrowsAsync<Exception>(() => models.getEdgeById(carries.id));
+        }
+
+        [Fact]
+        public async Task aQueryTheServerCannotReadIsRefused()
+        {
+            ModelsDriverClient models = (await fixture.driverIn("Flood")).modelDriver;
+            Exception e = await Assert.ThrowsAsync<Exception>(() => models.query("MATCH (v:Vehicle)-[r]->(w) RETURN w"));
+            Assert.StartsWith("BadRequest: ", e.Message);
+        }
+
+        private class Added : WSockAddNodeEvent
+        {
+            public ConcurrentQueue<node> received = new ConcurrentQueue<node>();
+
+            public override void onAddNodeEvent(addNodeEvent addNode)
+            {
+                received.Enqueue(addNode.node);
+            }
+        }
+
+        private class Updated : WSockUpdateNodeEvent
+        {
+            public ConcurrentQueue<node> received = new ConcurrentQueue<node>();
+
+            public override void onUpdateNodeEvent(updateNodeEvent updateNode)
+            {
+                received.Enqueue(updateNode.node);
+            }
+        }
+
+        private class Removed : WSockRemoveNodeEvent
+        {
+            public ConcurrentQueue<node> received = new ConcurrentQueue<node>();
+
+            public override void onRemoveNodeEvent(removeNodeEvent removeNode)
+            {
+                received.Enqueue(removeNode.node);
+            }
+        }
+
+        [Fact]
+        public async Task modelChangesReachOnlyTheirOwnListeners()
+        {
+            ModelsDriverClient models = (await fixture.driverIn("Flood")).modelDriver;
+            Added added = new Added();
+            Updated updated = new Updated();
+            Removed removed = new Removed();
+            WSockListenerManager manager = new WSockListenerManager(fixture.wsAddress("models"), new List<WSockFunction> { added });
+            manager.addFunction(updated);
+            manager.addFunction(removed);
+            await manager.startAsync();
+            await StandInFixture.waitFor(() => fixture.standIn.listeners("models") == 1);
+
+            node siren = StandInFixture.newNode("Alarm", "siren");
+            await models.pushpull(new genericModel { node = new[] { siren } });
+            await StandInFixture.waitFor(() => added.received.Count == 1);
+            siren.property[0].value = "loud siren";
+            await models.pushpull(new genericModel { node = new[] { siren } });
+            await StandInFixture.waitFor(() => updated.received.Count == 1);
+            await models.removeNodeById(siren.id);
+            await StandInFixture.waitFor(() => removed.received.Count == 1);
+            manager.stop();
+
+            Assert.Equal("siren", PropertyUtil.findPropertyByName("name", added.received.Single().property).value);
+            Assert.Equal("loud siren", PropertyUtil.findPropertyByName("name", updated.received.Single().property).value);
+            Assert.Equal(siren.id, removed.received.Single().id);
+            await StandInFixture.waitFor(() => fixture.standIn.listeners("models") == 0);
+        }
+    }
+}
