@@ -98,14 +98,14 @@ namespace gind_stand_in
             {
                 while (channel.socket.State == WebSocketState.Open)
                 {
-                    WebSocketReceiveResult result = await channel.socket.ReceiveAsync(buffer, CancellationToken.None);
+                    WebSocketReceiveResult result = await channel.socket.ReceiveAsync(buffer, app.Lifetime.ApplicationStopping);
                     if (result.MessageType == WebSocketMessageType.Close)
                     {
                         await channel.socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
                     }
                 }
             }
-            catch (WebSocketException)
+            catch (Exception e) when (e is WebSocketException || e is OperationCanceledException)
             {
             }
             lock (channels)
