@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net.WebSockets;
 using System.Text;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
@@ -31,7 +32,7 @@ namespace gind_stand_in
 
         public StandIn(int riodaPort, int riosePort, int rioxoPort, int riotaPort)
         {
-            data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json"))).AsObject();
+            data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
             WebApplicationBuilder builder = WebApplication.CreateBuilder();
             builder.Logging.ClearProviders();
             app = builder.Build();

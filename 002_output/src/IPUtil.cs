@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
 
 namespace ralnovik
@@ -9,7 +10,10 @@ namespace ralnovik
     {
         public static String GetLocalIPAddress()
         {
-            IPAddress address = Dns.GetHostEntry(Dns.GetHostName()).AddressList
+            IPAddress address = NetworkInterface.GetAllNetworkInterfaces()
+                .Where(i => i.OperationalStatus == OperationalStatus.Up)
+                .SelectMany(i => i.GetIPProperties().UnicastAddresses)
+                .Select(u => u.Address)
                 .FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
             return (address ?? IPAddress.Loopback).ToString();
         }
