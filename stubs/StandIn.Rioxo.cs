@@ -69,7 +69,7 @@ namespace gind_stand_in
                 return json(new JsonObject
                 {
                     ["serviceQName"] = "{" + DEFAULT_PROCESS + "}" + name,
-                    ["endpointAddress"] = "http://" + http.Host + "/r-ioxo/services/" + Uri.EscapeDataString(name)
+                    ["endpointAddress"] = endpoint(http.Host.ToString(), name)
                 });
             });
             rioxo.MapPost("/r-ioxo/process/undeploy", async (HttpRequest http) =>
@@ -154,7 +154,7 @@ namespace gind_stand_in
                     ["taskName"] = processName,
                     ["taskId"] = (string)instance.task["taskId"],
                     ["processStatus"] = "RUNNING",
-                    ["address"] = "http://" + host + "/r-ioxo/services/" + processName,
+                    ["address"] = endpoint(host, processName),
                     ["pattern"] = "INOUT",
                     ["startDate"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
                     ["in"] = request.SelectSingleNode("p:runSync/p:inputData", namespaces)?.InnerXml ?? ""
@@ -272,6 +272,11 @@ namespace gind_stand_in
             {
                 Console.WriteLine("WS-Notify to " + callback + " failed: " + e.Message);
             }
+        }
+
+        private static string endpoint(string host, string processName)
+        {
+            return "http://" + host + "/r-ioxo/services/" + Uri.EscapeDataString(processName);
         }
 
         private static string soapEnvelope(string body)

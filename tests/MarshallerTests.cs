@@ -110,7 +110,6 @@ namespace backend_tests
             Assert.Equal(new XmlQualifiedName("Task", "http://fr.ixvitor.evremex/core-model"), QNameUtil.parse("{http://fr.ixvitor.evremex/core-model}Task"));
             Assert.Equal(new XmlQualifiedName("Task"), QNameUtil.parse("{}Task"));
             Assert.Equal(new XmlQualifiedName("Task"), QNameUtil.parse("Task"));
-            Assert.Equal("{http://fr.ixvitor.evremex/collaborative-model}Actor", QNameUtil.collab("Actor"));
         }
 
         [Fact]

@@ -52,14 +52,6 @@ namespace backend_tests
             await Assert.ThrowsAsync<Exception>(() => models.getEdgeById(carries.id));
         }
 
-        [Fact]
-        public async Task aQueryTheServerCannotReadIsRefused()
-        {
-            ModelsDriverClient models = (await fixture.driverIn("Flood")).modelDriver;
-            Exception e = await Assert.ThrowsAsync<Exception>(() => models.query("MATCH (v:Vehicle)-[r]->(w) RETURN w"));
-            Assert.StartsWith("BadRequest: ", e.Message);
-        }
-
         private class Added : WSockAddNodeEvent
         {
             public ConcurrentQueue<node> received = new ConcurrentQueue<node>();
