@@ -7,6 +7,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Xunit;
 
 namespace backend_tests
@@ -61,6 +62,7 @@ namespace backend_tests
             Assert.Equal(ProcessStatusType.RUNNING, running.processStatus);
             Assert.Equal(instanceId, running.processInstanceId);
             Assert.Equal("collab", running.collaborationName);
+            Assert.Equal("", running.@in);
 
             Assert.True(await processes.pause(instanceId));
             Assert.Equal(ProcessStatusType.PAUSED, (await processes.exchangesByInstance(instanceId))[0].processStatus);
@@ -102,6 +104,8 @@ namespace backend_tests
         {
             RestDriver driver = await fixture.driverIn("Flood");
             string instanceId = await fixture.runProcess(driver, true);
+            exchange run = Assert.Single(await driver.processDriver.exchangesByInstance(instanceId));
+            Assert.Equal(new[] { "zone=north", "level=3" }, XElement.Parse("<in>" + run.@in + "</in>").Elements().Select(e => e.Name.LocalName + "=" + e.Value));
             detectionReport detected = Assert.Single((await driver.detectionDriver.detect(new FScoreStrategy(), instanceId)).detectionReports);
             Assert.Equal("F-Score detection", detected.name);
             AnalyticDetectionReportType analytic = Assert.IsType<AnalyticDetectionReportType>(detected.Item);

@@ -85,7 +85,7 @@ namespace backend_tests
                 {
                     id = processNode.id,
                     name = deployed.serviceQName.Name,
-                    inputData = new[] { new sampledProcessInputData { data = new[] { new sampledProcessInputDataData { property = new[] { new property2 { property = new property { name = "zone", value = "north" } } } } } } }
+                    inputData = new[] { new sampledProcessInputData { data = new[] { new sampledProcessInputDataData { property = new[] { new property2 { property = new property { name = "zone", value = "north" } }, new property2 { property = new property { name = "level", value = "3" } } } } } } }
                 },
                 endpointAddress = deployed.endpointAddress,
                 requestHeaderContext = new RequestHeaderContext { onlyCurrentUser = onlyCurrentUser }

@@ -193,7 +193,7 @@ namespace obtaza
                             porpertyContent.AppendChild(xmlElement);
 
 
-                            runSync.inputData = new runSyncInputData() { Any = new XmlElement[] { porpertyContent.DocumentElement } };
+                            runSync.inputData = new runSyncInputData() { Any = (runSync.inputData?.Any ?? new XmlElement[0]).Append(porpertyContent.DocumentElement).ToArray() };
 
 
                         }
