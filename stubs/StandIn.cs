@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net.WebSockets;
 using System.Text;
 using System.Text.Json;
@@ -40,6 +41,16 @@ namespace gind_stand_in
             {
                 app.Urls.Add("http://localhost:" + port);
             }
+            app.Use(async (ctx, next) =>
+            {
+                string authorization = ctx.Request.Headers.Authorization;
+                if (authorization != null && !data["accounts"].AsArray().Any(a => authorization == "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes((string)a))))
+                {
+                    ctx.Response.StatusCode = 401;
+                    return;
+                }
+                await next();
+            });
             app.UseWebSockets();
             mapRioda(app.MapGroup("/r-ioda").RequireHost("*:" + riodaPort));
             mapRiose(app.MapGroup("/r-iose").RequireHost("*:" + riosePort));

@@ -1,8 +1,11 @@
+using fr_ixvitor_evremex_model;
 using gind_stand_in;
 using obtaza;
 using ralnovik;
 using System;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -44,6 +47,19 @@ namespace backend_tests
             {
                 await onDefaultPorts.stop();
             }
+        }
+
+        [Fact]
+        public async Task driversOfTwoUsersCallWithTheirOwnCredentialsAtOnce()
+        {
+            RestDriver driver = fixture.driver(StandInFixture.newUser());
+            RestDriver intruder = fixture.driver(new SystemUser(Convert.ToBase64String(Encoding.UTF8.GetBytes("intruder:guess")), "u9"));
+            completeUsecaseDefinition unknown = new completeUsecaseDefinition { name = "Earthquake" };
+            await Task.WhenAll(Enumerable.Range(0, 1000).SelectMany(i => new[]
+            {
+                Task.Run(async () => Assert.False(await driver.metaModelDriver.isAlreadyLoadedUsecase(unknown, "collab"))),
+                Task.Run(async () => Assert.StartsWith("Unauthorized: ", (await Assert.ThrowsAsync<Exception>(() => intruder.metaModelDriver.isAlreadyLoadedUsecase(unknown, "collab"))).Message))
+            }));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using fr_ixvitor_evremex_model;
+using Newtonsoft.Json.Linq;
 using obtaza;
 using obtaza_listeners_models;
 using ralnovik;
@@ -7,6 +8,10 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using Xunit;
@@ -26,8 +31,9 @@ namespace backend_tests
         [Fact]
         public async Task modelsArePushedReadQueriedAndRemoved()
         {
-            ModelsDriverClient models = (await fixture.driverIn("Flood")).modelDriver;
-            node truck = StandInFixture.newNode("Vehicle", "truck");
+            SystemUser user = StandInFixture.newUser();
+            ModelsDriverClient models = (await fixture.driverIn("Flood", user)).modelDriver;
+            node truck = StandInFixture.newNode("Vehicle", "truck & trailer");
             node boat = StandInFixture.newNode("Vehicle", "boat");
             edge carries = new edge { id = Guid.NewGuid().ToString("N"), type = new XmlQualifiedName("carries", StandInFixture.CORE), source = truck.id, target = boat.id };
 
@@ -36,18 +42,21 @@ namespace backend_tests
             Assert.Contains(pulled.edge, e => e.id == carries.id && e.source == truck.id && e.target == boat.id);
 
             node helicopter = StandInFixture.newNode("Vehicle", "helicopter");
-            models.push(new genericModel { node = new[] { helicopter } });
-            await StandInFixture.waitFor(async () => (await models.reload()).node.Any(n => n.id == helicopter.id));
+            await models.push(new genericModel { node = new[] { helicopter } });
+            Assert.Contains((await models.reload()).node, n => n.id == helicopter.id);
+            Exception e = await Assert.ThrowsAsync<Exception>(() => new ModelsDriverClient("http://localhost:" + fixture.ports[1] + "/r-ioda", user).push(new genericModel()));
+            Assert.StartsWith("NotFound: ", e.Message);
 
             Assert.Subset(new HashSet<string> { truck.id, boat.id, helicopter.id }, (await models.query("MATCH (v:Vehicle) RETURN v")).node.Select(n => n.id).ToHashSet());
-            node[] found = await models.getNodesByTypesAndOrProperties(new[] { truck.type }, new[] { new property { name = "name", value = "truck" } }, statusType.PERSISTED);
+            node[] found = await models.getNodesByTypesAndOrProperties(new[] { truck.type }, new[] { new property { name = "name", value = "truck & trailer" } }, statusType.PERSISTED);
             Assert.Equal(truck.id, Assert.Single(found).id);
+            Assert.Equal(truck.id, Assert.Single((await models.query("MATCH (v:Vehicle {name: 'truck & trailer'}) RETURN v")).node).id);
 
             Assert.Equal("boat", PropertyUtil.findPropertyByName("name", (await models.getNodeById(boat.id)).property).value);
             Assert.Equal(boat.id, (await models.getEdgeById(carries.id)).target);
             Assert.Equal(carries.id, (await models.removeEdgeById(carries.id)).id);
             Assert.Equal(boat.id, (await models.removeNodeById(boat.id)).id);
-            Exception e = await Assert.ThrowsAsync<Exception>(() => models.getNodeById(boat.id));
+            e = await Assert.ThrowsAsync<Exception>(() => models.getNodeById(boat.id));
             Assert.StartsWith("NotFound: ", e.Message);
             await Assert.ThrowsAsync<Exception>(() => models.getEdgeById(carries.id));
         }
@@ -109,6 +118,29 @@ namespace backend_tests
             Assert.Equal("loud siren", PropertyUtil.findPropertyByName("name", updated.received.Single().property).value);
             Assert.Equal(siren.id, removed.received.Single().id);
             await StandInFixture.waitFor(() => fixture.standIn.listeners("models") == 0);
+        }
+
+        [Fact]
+        public async Task aListenerGoesOnAfterAMessageItCannotRead()
+        {
+            int port = StandInFixture.freePorts(1)[0];
+            HttpListener server = new HttpListener();
+            server.Prefixes.Add("http://localhost:" + port + "/");
+            server.Start();
+            Added added = new Added();
+            WSockListenerManager manager = new WSockListenerManager("ws://localhost:" + port + "/", new List<WSockFunction> { added });
+            Task connecting = manager.startAsync();
+            WebSocket socket = (await (await server.GetContextAsync()).AcceptWebSocketAsync(null)).WebSocket;
+            await connecting;
+            string added1 = new JObject { ["getResult"] = new JObject { ["jsonResult"] = new JObject { ["event"] = new JObject { ["addNodeEvent"] = new JObject { ["node"] = new JObject { ["id"] = "n1" } } } }.ToString() } }.ToString();
+            foreach (string content in new[] { "{}", added1 })
+            {
+                await socket.SendAsync(Encoding.UTF8.GetBytes(new JObject { ["content"] = content }.ToString()), WebSocketMessageType.Text, true, CancellationToken.None);
+            }
+            await StandInFixture.waitFor(() => added.received.Count == 1);
+            Assert.Equal("n1", added.received.Single().id);
+            manager.stop();
+            server.Stop();
         }
     }
 }

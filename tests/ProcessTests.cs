@@ -6,6 +6,8 @@ using ralnovik;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Xunit;
@@ -143,6 +145,7 @@ namespace backend_tests
             await bruno.driverUser.login(bruno.user, monitor.callbackAddress);
             try
             {
+                Assert.Equal(HttpStatusCode.InternalServerError, (await new HttpClient().PostAsync(monitor.callbackAddress, new StringContent("not a notification"))).StatusCode);
                 string instanceId = await fixture.runProcess(driver, false);
                 await driver.processDriver.pause(instanceId);
                 await StandInFixture.waitFor(() => monitor.received.Count == 2);

@@ -62,9 +62,9 @@ namespace backend_tests
             return RestDriver.createRestDriver("localhost", ports[0], ports[1], ports[2], ports[3], user);
         }
 
-        public async Task<RestDriver> driverIn(string usecase)
+        public async Task<RestDriver> driverIn(string usecase, SystemUser user = null)
         {
-            RestDriver restDriver = driver(newUser());
+            RestDriver restDriver = driver(user ?? newUser());
             completeUsecaseDefinition definition = await restDriver.metaModelDriver.findPredefinedUsecaseDefinitionByName(usecase);
             await restDriver.metaModelDriver.loadUsecase(definition, "collab");
             return restDriver;

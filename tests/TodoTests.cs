@@ -74,7 +74,7 @@ namespace backend_tests
             Assert.Same(task, alice.findTaskById(task.getId()));
             Assert.Equal(StatusType2.TODO, (await alice.refreshTodoList()).Single(t => t.getId() == task.getId()).status);
             task.status = StatusType2.DONE;
-            task.updateTask();
+            await task.updateTask();
             await StandInFixture.waitFor(() => response.received.Count == 1);
             Assert.Equal(done, response.received.Single().processInstanceId);
 
@@ -84,9 +84,12 @@ namespace backend_tests
             await StandInFixture.waitFor(() => cancel.received.Count == 1);
             Assert.Equal(cancelled, cancel.received.Single().processInstanceId);
             AppTask second = todo.received.Last();
-            alice.updateTask(second, StatusType2.DONE);
-            await StandInFixture.waitFor(async () => (await alice.refreshTodoList()).Single(t => t.getId() == second.getId()).status == StatusType2.DONE);
+            Assert.True(await alice.updateTask(second, StatusType2.DONE));
+            Assert.Equal(StatusType2.DONE, (await alice.refreshTodoList()).Single(t => t.getId() == second.getId()).status);
             Assert.Single(response.received);
+            Exception e = await Assert.ThrowsAsync<Exception>(() => users[1].updateTask(second, StatusType2.DONE));
+            Assert.StartsWith("NotFound: ", e.Message);
+            await Assert.ThrowsAsync<Exception>(() => new AppTask(second.getTask(), users[1]).updateTask());
 
             Assert.True(await alice.logout());
             await StandInFixture.waitFor(() => fixture.standIn.listeners("rioxo/u1") == 0);

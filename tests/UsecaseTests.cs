@@ -45,11 +45,14 @@ namespace backend_tests
             Assert.Equal("Collaboration of user cannot be null !!!", e.Message);
 
             Assert.False(eventDriver.isSimulation());
-            metaModels.setProjectMode(ProjectMode.Simulate);
+            await metaModels.setProjectMode(ProjectMode.Simulate);
             Assert.True(eventDriver.isSimulation());
-            await StandInFixture.waitFor(async () =>
-                PropertyUtil.findPropertyByName("mode", (await metaModels.getUsecaseContext("Fire", "collab")).getProject().property).value == "Simulate");
+            Assert.Equal("Simulate", PropertyUtil.findPropertyByName("mode", (await metaModels.getUsecaseContext("Fire", "collab")).getProject().property).value);
             Assert.Equal("Simulate", PropertyUtil.findPropertyByName("mode", user.getUsecaseContext().getProject().property).value);
+
+            await fixture.driver(StandInFixture.newUser()).metaModelDriver.loadUsecase(fire, "collab", true);
+            e = await Assert.ThrowsAsync<Exception>(() => metaModels.setProjectMode(ProjectMode.Real));
+            Assert.StartsWith("NotFound: ", e.Message);
         }
     }
 }

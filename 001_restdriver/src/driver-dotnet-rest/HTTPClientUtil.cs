@@ -10,15 +10,22 @@ namespace obtaza
     {
         public static void setHTTPHeader(HttpClient client, SystemUser user)
         {
-            if (client.Timeout != TimeSpan.FromMilliseconds(System.Threading.Timeout.Infinite))
+            lock (client)
             {
-                client.Timeout = TimeSpan.FromMilliseconds(System.Threading.Timeout.Infinite);
+                if (client.DefaultRequestHeaders.Authorization != null && client.DefaultRequestHeaders.Authorization.Parameter == user.getToken())
+                {
+                    return;
+                }
+                if (client.Timeout != TimeSpan.FromMilliseconds(System.Threading.Timeout.Infinite))
+                {
+                    client.Timeout = TimeSpan.FromMilliseconds(System.Threading.Timeout.Infinite);
+                }
+                client.DefaultRequestHeaders.Accept.Clear();
+                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", user.getToken());
+                client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                client.DefaultRequestHeaders.Remove("User-Agent");
+                client.DefaultRequestHeaders.Add("User-Agent", "Gind");
             }
-            client.DefaultRequestHeaders.Accept.Clear();
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", user.getToken());
-            client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-            client.DefaultRequestHeaders.Remove("User-Agent");
-            client.DefaultRequestHeaders.Add("User-Agent", "Gind");
         }
     }
 }

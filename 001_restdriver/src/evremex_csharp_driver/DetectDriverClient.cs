@@ -11,7 +11,7 @@ namespace obtaza
 {
     public class DetectDriverClient : IDetect
     {
-        private static readonly HttpClient client = new HttpClient();
+        private readonly HttpClient client = new HttpClient();
 
         private String address;
         private SystemUser user;

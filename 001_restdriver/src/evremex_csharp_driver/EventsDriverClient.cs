@@ -14,7 +14,7 @@ namespace obtaza
 {
     public class EventsDriverClient : IEvents
     {
-        private static readonly HttpClient client = new HttpClient();
+        private readonly HttpClient client = new HttpClient();
 
         private String address;
         private SystemUser user;
@@ -266,7 +266,7 @@ namespace obtaza
             StringContent httpContent = new StringContent(event1.ToString(), Encoding.UTF8, "application/json");
 
             String url = sensor.getAgentHandler().externalUrl;
-            if (!url.StartsWith("http://"))
+            if (!url.StartsWith("http://") && !url.StartsWith("https://"))
             {
                 url = "http://" + url;
             }

@@ -14,7 +14,7 @@ namespace obtaza
 {
     public class MetaModelsDriverClient : IMetaModels
     {
-        private static readonly HttpClient client = new HttpClient();
+        private readonly HttpClient client = new HttpClient();
 
         private String rioda_address;
         private String rioxo_address;
@@ -58,9 +58,9 @@ namespace obtaza
 
                     JObject applicationContext = JObject.Parse(responseString);       
                     JArray predefinedUsecaseDefinitionString = (JArray)applicationContext["usecases"];
+                    predefinedUsecaseDefinitions = new List<completeUsecaseDefinition>();
                     if (predefinedUsecaseDefinitionString.Count > 0)
                     {
-                        predefinedUsecaseDefinitions = new List<completeUsecaseDefinition>();                       
                         foreach (JObject n in predefinedUsecaseDefinitionString)
                         {
                             completeUsecaseDefinition nt = JSONMarshaller.unmarshall<completeUsecaseDefinition>(n.ToString());
@@ -145,6 +145,10 @@ namespace obtaza
         {
             // to force project refresh
             node project = await getProjectByNameInCollaboration(knowledgeSpaceName, collaborationName);
+            if (project == null)
+            {
+                throw new Exception("No project " + knowledgeSpaceName + " in collaboration " + collaborationName + " !!!");
+            }
             effectiveDomain effectiveDomain = await getEffectiveDomain(project);
                         
             UsecaseContext usecaseContext =  new UsecaseContext(knowledgeSpaceName, collaborationName, rioxo_address, project, effectiveDomain);
@@ -161,8 +165,8 @@ namespace obtaza
             try
             {
                 String url = rioda_address + "/r-ioga/projects/getProjectByNameInCollaboration" +
-                    "?" + "projectName" + "=" + knowledgeSpaceName +
-                    "&" + "collaborationName" + "=" + collaborationName;
+                    "?" + "projectName" + "=" + Uri.EscapeDataString(knowledgeSpaceName) +
+                    "&" + "collaborationName" + "=" + Uri.EscapeDataString(collaborationName);
                 HttpResponseMessage response = await client.GetAsync(url);
                 if (response.StatusCode == HttpStatusCode.NoContent) 
                 {
@@ -205,7 +209,7 @@ namespace obtaza
             return PatchMetaModelHelper.convertAndPatchEffectiveDomain(o);
         }
 
-        public async void setProjectMode(ProjectMode mode)
+        public async Task setProjectMode(ProjectMode mode)
         {
             HTTPClientUtil.setHTTPHeader(client, user);
 

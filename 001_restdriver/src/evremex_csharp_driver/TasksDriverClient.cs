@@ -21,7 +21,7 @@ namespace obtaza
 {
     public class TasksDriverClient : ITasks
     {
-        private static readonly HttpClient client = new HttpClient();
+        private readonly HttpClient client = new HttpClient();
 
         private String rioxo_address;
         private SystemUser user;

@@ -16,6 +16,6 @@ namespace obtaza
 
         Task<UsecaseContext> getUsecaseContext(String knowledgeSpaceName, String collobarationName);
 
-        void setProjectMode(ProjectMode mode);
+        Task setProjectMode(ProjectMode mode);
     }
 }

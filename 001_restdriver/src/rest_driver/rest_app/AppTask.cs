@@ -2,6 +2,7 @@ using obtaza;
 using fr_ixvitor_evremex_model;
 using System;
 using System.Net.Http;
+using System.Threading.Tasks;
 using belsaza;
 
 namespace obtaza_app
@@ -36,9 +37,9 @@ namespace obtaza_app
             return task;
         }
       
-        public void updateTask()
+        public async Task updateTask()
         {
-            driverTasks.updateTask(task, user.getId(), status);
+            await driverTasks.updateTask(task, user.getId(), status);
             this.status = status;
         }
     }

@@ -85,7 +85,14 @@ namespace ralnovik_websocket
                         {
                             return;
                         }
-                        dispatch(JSONMarshaller.unmarshall<message>(Encoding.UTF8.GetString(frame.ToArray())));
+                        try
+                        {
+                            dispatch(JSONMarshaller.unmarshall<message>(Encoding.UTF8.GetString(frame.ToArray())));
+                        }
+                        catch (Exception e)
+                        {
+                            Console.WriteLine(e);
+                        }
                     }
                 }
             }

@@ -30,7 +30,7 @@ namespace obtaza
             this.user = user;
         }
 
-        private static readonly HttpClient client = new HttpClient();
+        private readonly HttpClient client = new HttpClient();
 
         public async Task<node[]> getNodesByTypesAndOrProperties(XmlQualifiedName[] types, property[] properties = null, statusType node_status = statusType.UNDEFINED)
         {
@@ -80,7 +80,7 @@ namespace obtaza
             return nodes;
         }
 
-        public async void push(genericModel model)
+        public async Task push(genericModel model)
         {
             synchronizeRequest request = new synchronizeRequest();
             request.extractionStatus = fr_ixvitor_evremex_model.statusType.UNDEFINED;
@@ -192,7 +192,7 @@ namespace obtaza
         {
             HTTPClientUtil.setHTTPHeader(client, user);
 
-            HttpResponseMessage response = await client.GetAsync(rioda_address + "/generic-application/models/query?query=" + cypherQuery);
+            HttpResponseMessage response = await client.GetAsync(rioda_address + "/generic-application/models/query?query=" + Uri.EscapeDataString(cypherQuery));
             string responseStr = await response.Content.ReadAsStringAsync();
             if (response.StatusCode != System.Net.HttpStatusCode.OK)
             {

@@ -84,9 +84,16 @@ namespace obtaza_listeners
                         }
                     }
 
-                    Notify notify = XMLMarshaller.unmarshall<Notify>(SOAPSender.ParseSoapMsgAndGetBody(content).OuterXml);
-                    monitoringProcessInstanceProgressionEvent mpipe = XMLMarshaller.unmarshall<monitoringProcessInstanceProgressionEvent>(notify.NotificationMessage[0].Message.OuterXml);
-                    onReceiveMonitoringProcessInstanceProgressionEvent(mpipe);
+                    try
+                    {
+                        Notify notify = XMLMarshaller.unmarshall<Notify>(SOAPSender.ParseSoapMsgAndGetBody(content).OuterXml);
+                        monitoringProcessInstanceProgressionEvent mpipe = XMLMarshaller.unmarshall<monitoringProcessInstanceProgressionEvent>(notify.NotificationMessage[0].Message.OuterXml);
+                        onReceiveMonitoringProcessInstanceProgressionEvent(mpipe);
+                    }
+                    catch (Exception)
+                    {
+                        context.Response.StatusCode = 500;
+                    }
                     // Obtain a response object.
                     HttpListenerResponse response = context.Response;
                     // Construct a response.

@@ -9,7 +9,7 @@ namespace obtaza
     {
     public interface IModels
     {
-        void push(genericModel model);
+        Task push(genericModel model);
 
         Task<genericModel> pushpull(genericModel model, XmlQualifiedName packageQName = null);
 

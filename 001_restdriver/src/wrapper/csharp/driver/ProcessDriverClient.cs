@@ -17,7 +17,7 @@ namespace obtaza
 {
     public class ProcessDriverClient : IProcess
     {
-        private static readonly HttpClient client = new HttpClient();
+        private readonly HttpClient client = new HttpClient();
 
         private string rioda_address;
         private string rioxo_address;
@@ -287,6 +287,8 @@ namespace obtaza
             string subscribeOnExchangesOfInstanceResponseBody = await subscribeOnExchangesOfInstanceResponse.Content.ReadAsStringAsync();
             if (subscribeOnExchangesOfInstanceResponse.StatusCode != HttpStatusCode.OK)
             {
+                wsockManagerByProcessInstances[processInstanceId].stop();
+                wsockManagerByProcessInstances.Remove(processInstanceId);
                 throw new Exception(subscribeOnExchangesOfInstanceResponse.StatusCode.ToString() + ": " + subscribeOnExchangesOfInstanceResponseBody);
             }
 

@@ -14,7 +14,7 @@ namespace obtaza
 {
     public class UsersDriverClient : IUsers
     {
-        private static readonly HttpClient client = new HttpClient();
+        private readonly HttpClient client = new HttpClient();
 
         private string address;
 

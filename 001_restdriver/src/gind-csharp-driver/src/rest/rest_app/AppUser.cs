@@ -155,9 +155,9 @@ namespace obtaza_app
             
         }
 
-        public void updateTask(AppTask task, StatusType2 status)
+        public Task<bool> updateTask(AppTask task, StatusType2 status)
         {
-            driverTask.updateTask(task.getTask(), user.userId, status);
+            return driverTask.updateTask(task.getTask(), user.userId, status);
         }
     }
 }
