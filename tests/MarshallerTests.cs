@@ -59,6 +59,10 @@ namespace backend_tests
             Assert.Equal(ItemChoiceType5.@out, ended.ItemElementName);
             Assert.Equal("<done/>", ended.Item);
 
+            exchange copy = JSONMarshaller.clone(ended);
+            Assert.Equal(ended.startDate, copy.startDate);
+            Assert.Equal(ended.endDate, copy.endDate);
+
             exchange failed = JSONMarshaller.unmarshall<exchange>(@"{ ""fault"": ""boom"" }");
             Assert.Equal(ItemChoiceType5.fault, failed.ItemElementName);
             Assert.Equal("boom", failed.Item);
@@ -70,7 +74,8 @@ namespace backend_tests
             reports r = JSONMarshaller.unmarshall<reports>(@"{ ""report"": [
                 { ""name"": ""deduction"", ""result"": { ""genericModel"": { ""node"": [ { ""id"": ""p1"" } ] }, ""analyticReport"": { ""description"": ""1 task"" } } },
                 { ""name"": ""failed"", ""error"": ""no objective"" },
-                { ""name"": null } ] }");
+                { ""name"": null },
+                { ""name"": ""unrated"", ""result"": { ""genericModel"": { ""node"": [ { ""id"": ""p2"" } ] } } } ] }");
             Assert.Equal("deduction", r.report[0].name);
             result res = Assert.IsType<result>(r.report[0].Item);
             Assert.Equal("p1", res.genericModel.node[0].id);
@@ -79,6 +84,7 @@ namespace backend_tests
             Assert.Equal("no objective", r.report[1].Item);
             Assert.Null(r.report[2].name);
             Assert.Null(r.report[2].Item);
+            Assert.Null(Assert.IsType<result>(r.report[3].Item).analyticReport);
             Assert.Null(JSONMarshaller.unmarshall<reports>(@"{ ""report"": [] }"));
         }
 
@@ -87,11 +93,20 @@ namespace backend_tests
         {
             detectResponse response = JSONMarshaller.unmarshall<detectResponse>(@"{ ""detectionReports"": { ""detectionReport"": [
                 { ""name"": ""F-Score"", ""analyticDetectionReport"": { ""score"": 0.5, ""description"": ""half"" }, ""error"": null },
-                { ""name"": ""F-Score"", ""analyticDetectionReport"": null, ""error"": ""unknown instance"" } ] } }");
+                { ""name"": ""F-Score"", ""analyticDetectionReport"": null, ""error"": ""unknown instance"" },
+                { ""name"": ""F-Score"", ""error"": ""timeout"" } ] } }");
             Assert.Equal("F-Score", response.detectionReports[0].name);
             Assert.Equal(0.5, Assert.IsType<AnalyticDetectionReportType>(response.detectionReports[0].Item).score);
             Assert.Equal("F-Score", response.detectionReports[1].name);
             Assert.Equal("unknown instance", response.detectionReports[1].Item);
+            Assert.Equal("timeout", response.detectionReports[2].Item);
+        }
+
+        [Fact]
+        public void responsesWithoutTheirListsHoldNone()
+        {
+            Assert.Null(JSONMarshaller.unmarshall<getInformationsResponse>("{ }").agentHandler);
+            Assert.Null(JSONMarshaller.unmarshall<detectResponse>("{ }").detectionReports);
         }
 
         [Fact]

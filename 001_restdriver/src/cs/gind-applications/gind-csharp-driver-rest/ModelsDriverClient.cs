@@ -49,7 +49,7 @@ namespace obtaza
             int i = 0;
             foreach(XmlQualifiedName qname in types)
             {
-                if(qname.Namespace != null)
+                if(!String.IsNullOrEmpty(qname.Namespace))
                 {
                     java_qnames[i] = "{" + qname.Namespace + "}" + qname.Name;
                 } else

@@ -4,6 +4,7 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using ralnovik;
 
@@ -92,7 +93,7 @@ namespace belsaza
             {
                 if (value != null)
                 {
-                    if (value.Namespace != null)
+                    if (!String.IsNullOrEmpty(value.Namespace))
                     {
 
                         writer.WriteValue("{" + value.Namespace + "}" + value.Name);
@@ -115,7 +116,7 @@ namespace belsaza
                     getInformationsResponse = new getInformationsResponse();
                     JObject item = JObject.Load(reader);
 
-                    if ((item["agentHandler"].HasValues))
+                    if (item["agentHandler"] != null && item["agentHandler"].HasValues)
                     {
                         JArray jsonAgentHandlers = (JArray)item["agentHandler"];
                         agentHandler[] tmpAgentHandlers = new agentHandler[jsonAgentHandlers.Count];
@@ -249,7 +250,10 @@ namespace belsaza
                                 JObject agent = (JObject)jsonAgent["result"];
                                 result tmpResult = new result();
                                 tmpResult.genericModel = PatchModelHelper.convertAndPatchGenericModel((JObject)agent["genericModel"]);
-                                tmpResult.analyticReport = unmarshall<analyticReport>(agent["analyticReport"].ToString());
+                                if (agent["analyticReport"] != null)
+                                {
+                                    tmpResult.analyticReport = unmarshall<analyticReport>(agent["analyticReport"].ToString());
+                                }
                                 tmpReport.Item = tmpResult;
                             }
                             else if (jsonAgent.ContainsKey("error") && jsonAgent.GetValue("error").Type != JTokenType.Null)
@@ -290,6 +294,10 @@ namespace belsaza
         {
             public override nodeItemView[] ReadJson(JsonReader reader, Type objectType, nodeItemView[] existingValue, bool hasExistingValue, JsonSerializer serializer)
             {                
+                if (reader.TokenType == JsonToken.StartArray)
+                {
+                    return JArray.Load(reader).Select(jsonItemView => convertJsonGeoLocItemView((JObject)jsonItemView)).ToArray();
+                }
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     JObject item = JObject.Load(reader);
@@ -360,7 +368,7 @@ namespace belsaza
                     {
                         Position1.Item = unmarshall<point>(item["point"].ToString());
                     }
-                    else
+                    else if (item["area"] != null)
                     {
                         Position1.Item = unmarshall<nodeItemViewArea>(item["area"].ToString());
                     }  
@@ -410,7 +418,7 @@ namespace belsaza
                 {
                     detectResponse = new detectResponse();
                     JObject item = JObject.Load(reader);
-                    if (item["detectionReports"].HasValues && item["detectionReports"]["detectionReport"].HasValues)
+                    if (item["detectionReports"] != null && item["detectionReports"].HasValues && item["detectionReports"]["detectionReport"] != null && item["detectionReports"]["detectionReport"].HasValues)
                     {
                         JArray jsonDetectionReports = (JArray)item["detectionReports"]["detectionReport"];
                         detectionReport[] tmpDetectionReports = new detectionReport[jsonDetectionReports.Count];
@@ -460,7 +468,7 @@ namespace belsaza
                     {
                         detectionReport.name = (string)item["name"];
                     }
-                    if (item["analyticDetectionReport"].HasValues)
+                    if (item["analyticDetectionReport"] != null && item["analyticDetectionReport"].HasValues)
                     {
                         AnalyticDetectionReportType analyticDetectionReport = unmarshall<AnalyticDetectionReportType>(item["analyticDetectionReport"].ToString());                        
                         detectionReport.Item = analyticDetectionReport;
@@ -850,14 +858,22 @@ namespace belsaza
                     {
                         exchange.pattern = (PatternType)Enum.Parse(typeof(PatternType), item["pattern"].ToString());
                     }
-                    if (item["startDate"] != null && item["startDate"].Type != JTokenType.Null)
+                    if (item["startDate"] != null && item["startDate"].Type == JTokenType.Date)
+                    {
+                        exchange.startDate = (DateTime)item["startDate"];
+                    }
+                    else if (item["startDate"] != null && item["startDate"].Type != JTokenType.Null)
                     {
                         long milliseconds = (long)item["startDate"];
                         DateTime timestamp = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                         DateTime time = timestamp.AddMilliseconds(milliseconds).ToLocalTime();
                         exchange.startDate = time;
                     }
-                    if (item["endDate"] != null && item["endDate"].Type != JTokenType.Null)
+                    if (item["endDate"] != null && item["endDate"].Type == JTokenType.Date)
+                    {
+                        exchange.endDate = (DateTime)item["endDate"];
+                    }
+                    else if (item["endDate"] != null && item["endDate"].Type != JTokenType.Null)
                     {
                         long milliseconds = (long)item["endDate"];
                         DateTime timestamp = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
