@@ -78,13 +78,13 @@ namespace gind_stand_in
             rioda.MapPost("/generic-application/models/synchronize", async (HttpRequest http) => json(synchronize((await body(http)).AsObject())));
             rioda.MapGet("/generic-application/models/query", (string query) =>
             {
-                Match match = Regex.Match(query, @"^\s*MATCH\s*\(\s*(\w+)\s*:\s*(\w+)\s*(\{\s*name\s*:\s*'([^']*)'\s*\})?\s*\)\s*RETURN\s+(\w+)\s*$", RegexOptions.IgnoreCase);
-                if (!match.Success || match.Groups[1].Value != match.Groups[5].Value)
+                Match match = Regex.Match(query, @"^\s*MATCH\s*\(\s*(\w+)\s*:\s*(\w+)\s*(?:\{\s*name\s*:\s*'([^']*)'\s*\})?\s*\)\s*RETURN\s+(\w+)\s*$", RegexOptions.IgnoreCase);
+                if (!match.Success || match.Groups[1].Value != match.Groups[4].Value)
                 {
                     return Results.BadRequest("Only 'MATCH (n:Type) RETURN n' or 'MATCH (n:Type {name: 'a name'}) RETURN n' is understood by the stand-in: " + query);
                 }
                 return json(new JsonObject { ["node"] = select(nodes, n => localName((string)n["type"]) == match.Groups[2].Value
-                    && (!match.Groups[3].Success || propertyValue(n, "name") == match.Groups[4].Value)) });
+                    && (!match.Groups[3].Success || propertyValue(n, "name") == match.Groups[3].Value)) });
             });
             rioda.MapPost("/generic-application/core/nodes/findNodesByTypesAndOrProperties", async (HttpRequest http) =>
             {

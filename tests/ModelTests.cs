@@ -132,8 +132,8 @@ namespace backend_tests
             Task connecting = manager.startAsync();
             WebSocket socket = (await (await server.GetContextAsync()).AcceptWebSocketAsync(null)).WebSocket;
             await connecting;
-            string added1 = new JObject { ["getResult"] = new JObject { ["jsonResult"] = new JObject { ["event"] = new JObject { ["addNodeEvent"] = new JObject { ["node"] = new JObject { ["id"] = "n1" } } } }.ToString() } }.ToString();
-            foreach (string content in new[] { "{}", added1 })
+            string nodeAdded = new JObject { ["getResult"] = new JObject { ["jsonResult"] = new JObject { ["event"] = new JObject { ["addNodeEvent"] = new JObject { ["node"] = new JObject { ["id"] = "n1" } } } }.ToString() } }.ToString();
+            foreach (string content in new[] { "{}", nodeAdded })
             {
                 await socket.SendAsync(Encoding.UTF8.GetBytes(new JObject { ["content"] = content }.ToString()), WebSocketMessageType.Text, true, CancellationToken.None);
             }
