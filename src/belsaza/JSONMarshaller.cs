@@ -110,7 +110,7 @@ namespace belsaza
         {
             public override getInformationsResponse ReadJson(JsonReader reader, Type objectType, getInformationsResponse existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                getInformationsResponse getInformationsResponse = null; ;
+                getInformationsResponse getInformationsResponse = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     getInformationsResponse = new getInformationsResponse();
@@ -158,7 +158,7 @@ namespace belsaza
         {
             public override synchronizeResponse ReadJson(JsonReader reader, Type objectType, synchronizeResponse existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                synchronizeResponse synchronizeResponse = null; ;
+                synchronizeResponse synchronizeResponse = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     synchronizeResponse = new synchronizeResponse();
@@ -192,15 +192,15 @@ namespace belsaza
         {
             public override dataSourceModel ReadJson(JsonReader reader, Type objectType, dataSourceModel existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                dataSourceModel getGenericModelResponse = null; ;
+                dataSourceModel dataSourceModel = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
-                    getGenericModelResponse = new dataSourceModel();
+                    dataSourceModel = new dataSourceModel();
                     JObject item = JObject.Load(reader);
-                    getGenericModelResponse.node = PatchModelHelper.convertAndPatchNode((JObject)item["node"]);
+                    dataSourceModel.node = PatchModelHelper.convertAndPatchNode((JObject)item["node"]);
                 }
 
-                return getGenericModelResponse;
+                return dataSourceModel;
             }
 
 
@@ -227,38 +227,38 @@ namespace belsaza
         {
             public override reports ReadJson(JsonReader reader, Type objectType, reports existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                reports xml = null; ;
+                reports reports = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     JObject item = JObject.Load(reader);
                     if((item.ContainsKey("report") && item.GetValue("report").HasValues))
                     {
-                        xml = new reports();
+                        reports = new reports();
                         JArray jsonReports = (JArray)item["report"];
                         report[] tmpReports = new report[jsonReports.Count];
-                        xml.report = tmpReports;
+                        reports.report = tmpReports;
                         int idx = 0;
-                        foreach (JObject jsonAgent in jsonReports)
+                        foreach (JObject jsonReport in jsonReports)
                         {
                             report tmpReport = new report();
-                            if (jsonAgent.ContainsKey("name") && jsonAgent.GetValue("name").Type != JTokenType.Null)
+                            if (jsonReport.ContainsKey("name") && jsonReport.GetValue("name").Type != JTokenType.Null)
                             {
-                                tmpReport.name = jsonAgent["name"].ToString();
+                                tmpReport.name = jsonReport["name"].ToString();
                             }
-                            if (jsonAgent.ContainsKey("result") && jsonAgent.GetValue("result").HasValues)
+                            if (jsonReport.ContainsKey("result") && jsonReport.GetValue("result").HasValues)
                             {
-                                JObject agent = (JObject)jsonAgent["result"];
+                                JObject jsonResult = (JObject)jsonReport["result"];
                                 result tmpResult = new result();
-                                tmpResult.genericModel = PatchModelHelper.convertAndPatchGenericModel((JObject)agent["genericModel"]);
-                                if (agent["analyticReport"] != null)
+                                tmpResult.genericModel = PatchModelHelper.convertAndPatchGenericModel((JObject)jsonResult["genericModel"]);
+                                if (jsonResult["analyticReport"] != null)
                                 {
-                                    tmpResult.analyticReport = unmarshall<analyticReport>(agent["analyticReport"].ToString());
+                                    tmpResult.analyticReport = unmarshall<analyticReport>(jsonResult["analyticReport"].ToString());
                                 }
                                 tmpReport.Item = tmpResult;
                             }
-                            else if (jsonAgent.ContainsKey("error") && jsonAgent.GetValue("error").Type != JTokenType.Null)
+                            else if (jsonReport.ContainsKey("error") && jsonReport.GetValue("error").Type != JTokenType.Null)
                             {
-                                tmpReport.Item = jsonAgent["error"].ToString();
+                                tmpReport.Item = jsonReport["error"].ToString();
                             }
 
                             tmpReports[idx] = tmpReport;
@@ -267,7 +267,7 @@ namespace belsaza
                     }
                 }
 
-                return xml;
+                return reports;
             }
 
 
@@ -359,23 +359,23 @@ namespace belsaza
         {
             public override position1 ReadJson(JsonReader reader, Type objectType, position1 existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                position1 Position1 = new position1();
+                position1 position = new position1();
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     JObject item = JObject.Load(reader);
                     Console.WriteLine("voucou");
                     if (item["point"] != null && item["point"].Type != JTokenType.Null)
                     {
-                        Position1.Item = unmarshall<point>(item["point"].ToString());
+                        position.Item = unmarshall<point>(item["point"].ToString());
                     }
                     else if (item["area"] != null)
                     {
-                        Position1.Item = unmarshall<nodeItemViewArea>(item["area"].ToString());
+                        position.Item = unmarshall<nodeItemViewArea>(item["area"].ToString());
                     }  
                     
                 }
 
-                return Position1;
+                return position;
             }
 
 
@@ -389,8 +389,7 @@ namespace belsaza
                     p.latitudeSpecified = true;
                     p.longitudeSpecified = true;
                     p.altitudeSpecified = false;
-                    JObject pObj = new JObject();
-                    pObj = JObject.Parse(marshall<point>(p));
+                    JObject pObj = JObject.Parse(marshall<point>(p));
                     pObj.Remove("latitudeSpecified");
                     pObj.Remove("longitudeSpecified");
                     pObj.Remove("altitudeSpecified");
@@ -399,8 +398,7 @@ namespace belsaza
                 else if ((typeof(nodeItemViewArea).IsInstanceOfType(o)))
                 {
                     nodeItemViewArea na = (nodeItemViewArea)value.Item;
-                    JObject pObj = new JObject();
-                    pObj = JObject.Parse(marshall<nodeItemViewArea>(na));
+                    JObject pObj = JObject.Parse(marshall<nodeItemViewArea>(na));
                     jObject.Add("area", pObj);
 
                 }
@@ -413,7 +411,7 @@ namespace belsaza
         {
             public override detectResponse ReadJson(JsonReader reader, Type objectType, detectResponse existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                detectResponse detectResponse = null; ;
+                detectResponse detectResponse = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     detectResponse = new detectResponse();
@@ -459,7 +457,7 @@ namespace belsaza
         {
             public override detectionReport ReadJson(JsonReader reader, Type objectType, detectionReport existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                detectionReport detectionReport = null; ;
+                detectionReport detectionReport = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     JObject item = JObject.Load(reader);
@@ -508,7 +506,7 @@ namespace belsaza
         {
             public override node ReadJson(JsonReader reader, Type objectType, node existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                node node = null; ;
+                node node = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     JObject item = JObject.Load(reader);
@@ -631,9 +629,9 @@ namespace belsaza
                     JArray jsonModeling = (JArray)jsonModelings["itemView"];                    
                     node.modeling = new nodePackage[jsonModeling.Count];
                     int idx = 0;
-                    foreach (JObject want in jsonModeling)
+                    foreach (JObject jsonNodePackage in jsonModeling)
                     {
-                        node.modeling[idx] = unmarshall<nodePackage>(want.ToString());
+                        node.modeling[idx] = unmarshall<nodePackage>(jsonNodePackage.ToString());
                         idx += 1;
                     }
                 }
@@ -717,7 +715,7 @@ namespace belsaza
                     int idx = 0;
                     foreach (JObject jsonItemView in jsonItemViews)
                     {
-                        edge.modeling[idx] = unmarshall<edgePackage>(((JObject)jsonItemView).ToString());
+                        edge.modeling[idx] = unmarshall<edgePackage>(jsonItemView.ToString());
                         idx += 1;
                     }
                 }
@@ -804,7 +802,7 @@ namespace belsaza
         {
             public override exchange ReadJson(JsonReader reader, Type objectType, exchange existingValue, bool hasExistingValue, JsonSerializer serializer)
             {
-                exchange exchange = null; ;
+                exchange exchange = null;
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     JObject item = JObject.Load(reader);
@@ -865,8 +863,7 @@ namespace belsaza
                     else if (item["startDate"] != null && item["startDate"].Type != JTokenType.Null)
                     {
                         long milliseconds = (long)item["startDate"];
-                        DateTime timestamp = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                        DateTime time = timestamp.AddMilliseconds(milliseconds).ToLocalTime();
+                        DateTime time = DateTime.UnixEpoch.AddMilliseconds(milliseconds).ToLocalTime();
                         exchange.startDate = time;
                     }
                     if (item["endDate"] != null && item["endDate"].Type == JTokenType.Date)
@@ -876,8 +873,7 @@ namespace belsaza
                     else if (item["endDate"] != null && item["endDate"].Type != JTokenType.Null)
                     {
                         long milliseconds = (long)item["endDate"];
-                        DateTime timestamp = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-                        DateTime time = timestamp.AddMilliseconds(milliseconds).ToLocalTime();
+                        DateTime time = DateTime.UnixEpoch.AddMilliseconds(milliseconds).ToLocalTime();
                         exchange.endDate = time;
                     }
                     if (item["in"] != null && item["in"].Type != JTokenType.Null)

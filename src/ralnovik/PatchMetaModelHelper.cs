@@ -11,12 +11,12 @@ namespace ralnovik
             JArray efppackages = (JArray)effDomainJson.GetValue("effectivePackage");
             if (efppackages != null)
             {
-                foreach (JObject effectiveMetaModelOfPackage in efppackages.Children())
+                foreach (JObject effectivePackageJson in efppackages.Children())
                 {
-                    effectiveMetaModelOfPackage["rules"] = null;
-                    effectiveMetaModelOfPackage["modeling"] = null;
-                    convertAndPatchEffectiveMetaModel((JObject)((JObject)effectiveMetaModelOfPackage.GetValue("effectiveMetaModelOfPackage")).GetValue("effectiveMetaModel"));
-                    effectivePackage ep = JSONMarshaller.unmarshall<effectivePackage>(effectiveMetaModelOfPackage.ToString());
+                    effectivePackageJson["rules"] = null;
+                    effectivePackageJson["modeling"] = null;
+                    convertAndPatchEffectiveMetaModel((JObject)((JObject)effectivePackageJson.GetValue("effectiveMetaModelOfPackage")).GetValue("effectiveMetaModel"));
+                    JSONMarshaller.unmarshall<effectivePackage>(effectivePackageJson.ToString());
                 }
             }
 
@@ -46,7 +46,7 @@ namespace ralnovik
                             convertAndPatchMetaProperty((JObject)metaProp);
                         }
                     }
-                    EffectiveConceptType ect = JSONMarshaller.unmarshall<EffectiveConceptType>(effectiveConceptType.ToString());
+                    JSONMarshaller.unmarshall<EffectiveConceptType>(effectiveConceptType.ToString());
                 }
             }
 
@@ -64,7 +64,7 @@ namespace ralnovik
                             convertAndPatchMetaProperty((JObject)metaProp);
                         }
                     }
-                    fr_ixvitor_evremex_model.relation rel = JSONMarshaller.unmarshall<fr_ixvitor_evremex_model.relation>(relation.ToString());
+                    JSONMarshaller.unmarshall<fr_ixvitor_evremex_model.relation>(relation.ToString());
                 }
             }
 
