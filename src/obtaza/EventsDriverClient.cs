@@ -227,7 +227,7 @@ namespace obtaza
 					throw new Exception("Event must be defined once time");
 				}
 				data = bodyEvent;
-                jData = JObject.Parse("{ \"" + "body" + "\": " + JSONMarshaller.marshall<dataBody>((dataBody)data) + "}");
+                jData = JObject.Parse("{ \"" + "body" + "\": " + JSONMarshaller.marshall<dataBody>(bodyEvent) + "}");
                 sT = SensorType.BODYSENSOR;
             }
 			if (presenceEvent != null) {
@@ -235,7 +235,7 @@ namespace obtaza
 					throw new Exception("Event must be defined once time");
 				}
 				data = presenceEvent;
-                jData = JObject.Parse("{ \"" + "presence" + "\": " + JSONMarshaller.marshall<dataPresence>((dataPresence)data) + "}");
+                jData = JObject.Parse("{ \"" + "presence" + "\": " + JSONMarshaller.marshall<dataPresence>(presenceEvent) + "}");
                 sT = SensorType.PRESENCESENSOR;
             }
 			if (smokeEvent != null) {
@@ -243,7 +243,7 @@ namespace obtaza
 					throw new Exception("Event must be defined once time");
 				}
 				data = smokeEvent;
-                jData = JObject.Parse("{ \"" + "smoke" + "\": " + JSONMarshaller.marshall<dataSmoke>((dataSmoke)data) + "}");
+                jData = JObject.Parse("{ \"" + "smoke" + "\": " + JSONMarshaller.marshall<dataSmoke>(smokeEvent) + "}");
                 sT = SensorType.SMOKESENSOR;
             }
 
@@ -253,8 +253,8 @@ namespace obtaza
 			sE.sensorType = sT;
 			sE.position = position;
 
-            JObject event1 = JObject.Parse(JSONMarshaller.marshall<sensorEvent>(sE));
-            event1["data"] = jData;
+            JObject jsonEvent = JObject.Parse(JSONMarshaller.marshall<sensorEvent>(sE));
+            jsonEvent["data"] = jData;
 
             if (sensor.getAgentHandler().externalUrl == null)
             {
@@ -263,7 +263,7 @@ namespace obtaza
 
             HTTPClientUtil.setHTTPHeader(client, user);
 
-            StringContent httpContent = new StringContent(event1.ToString(), Encoding.UTF8, "application/json");
+            StringContent httpContent = new StringContent(jsonEvent.ToString(), Encoding.UTF8, "application/json");
 
             String url = sensor.getAgentHandler().externalUrl;
             if (!url.StartsWith("http://") && !url.StartsWith("https://"))
@@ -280,7 +280,7 @@ namespace obtaza
                     throw new Exception(response.StatusCode.ToString()+ ": " + responseString);
                 }
 
-                JObject sendResult = JObject.Parse(responseString);
+                JObject.Parse(responseString);
             } 
             catch (Exception e)
             {

@@ -9,8 +9,8 @@ namespace obtaza
     {
         Task<RealSensor[]> findSensorsByProtocol(Protocol protocol);
 
-        Task<Boolean> startSensors(RealSensor[] sensor);
-        Task<Boolean> stopSensors(RealSensor[] sensor);
+        Task<Boolean> startSensors(RealSensor[] sensors);
+        Task<Boolean> stopSensors(RealSensor[] sensors);
         Task<Boolean> startSensor(RealSensor sensor);
         Task<Boolean> stopSensor(RealSensor sensor);
 

@@ -14,7 +14,7 @@ namespace obtaza
 
         Task<Boolean> isAlreadyLoadedUsecase(completeUsecaseDefinition ucDef, String collaborationName);
 
-        Task<UsecaseContext> getUsecaseContext(String knowledgeSpaceName, String collobarationName);
+        Task<UsecaseContext> getUsecaseContext(String knowledgeSpaceName, String collaborationName);
 
         Task setProjectMode(ProjectMode mode);
     }

@@ -179,7 +179,7 @@ namespace obtaza
                     throw new Exception(response.StatusCode.ToString() + ": " + responseString);
                 }
 
-                JObject o = JObject.Parse(responseString);
+                JObject.Parse(responseString);
                 project = JSONMarshaller.unmarshall<node>(responseString);
             }
             catch (Exception e)

@@ -68,10 +68,10 @@ namespace obtaza
             {
                 throw new Exception(response.StatusCode.ToString() + ": " + java_json_result);
             }
-            JArray dotnet = JArray.Parse(java_json_result);
-            node[] nodes = new node[dotnet.Count];
+            JArray jsonNodes = JArray.Parse(java_json_result);
+            node[] nodes = new node[jsonNodes.Count];
             i = 0;
-            foreach (JToken token in dotnet)
+            foreach (JToken token in jsonNodes)
             {
                 node n = PatchModelHelper.convertAndPatchNode((JObject) token);
                 nodes[i] = n;
@@ -101,7 +101,7 @@ namespace obtaza
                 }
             };
             request.label = new string[] { "instance" };
-            request.jsonModel = "{ \"genericModel\": " + JSONMarshaller.marshall<genericModel>(model) + " }"; ;
+            request.jsonModel = "{ \"genericModel\": " + JSONMarshaller.marshall<genericModel>(model) + " }";
 
             HTTPClientUtil.setHTTPHeader(client, user);
             StringContent start_content = new StringContent(JSONMarshaller.marshall<synchronizeRequest>(request), Encoding.UTF8, "application/json");
@@ -124,7 +124,7 @@ namespace obtaza
             request.effectivePackage = packageQName;
             request.optionalParameters = null;
             request.label = new string[] { "instance" };
-            request.jsonModel = JSONMarshaller.marshall<genericModel>(model); ;
+            request.jsonModel = JSONMarshaller.marshall<genericModel>(model);
 
             HTTPClientUtil.setHTTPHeader(client, user);
             StringContent start_content = new StringContent(JSONMarshaller.marshall<synchronizeRequest>(request), Encoding.UTF8, "application/json");

@@ -123,7 +123,7 @@ namespace obtaza
             {
                 throw new Exception(undeployResponse.StatusCode.ToString() + ": " + undeployResponseBody);
             }
-            var ret = JSONMarshaller.unmarshall<undeployResponse>(undeployResponseBody);
+            JSONMarshaller.unmarshall<undeployResponse>(undeployResponseBody);
             return true;
 
 
@@ -132,8 +132,8 @@ namespace obtaza
         private async Task<DeployResult> deployProcess(sampledProcess sampledProcess)
         {
             HTTPClientUtil.setHTTPHeader(client, user);
-            StringContent deplyProcessContent = new StringContent(JSONMarshaller.marshall(sampledProcess), System.Text.Encoding.UTF8, "application/json");
-            HttpResponseMessage deployProcessResponse = await client.PostAsync(rioxo_address + "/r-ioxo/process/deploy", deplyProcessContent);
+            StringContent deployProcessContent = new StringContent(JSONMarshaller.marshall(sampledProcess), System.Text.Encoding.UTF8, "application/json");
+            HttpResponseMessage deployProcessResponse = await client.PostAsync(rioxo_address + "/r-ioxo/process/deploy", deployProcessContent);
             string deployProcessResponseBody = await deployProcessResponse.Content.ReadAsStringAsync();
             if (deployProcessResponse.StatusCode != HttpStatusCode.OK)
             {
@@ -186,14 +186,14 @@ namespace obtaza
                             string name = pty.property.name;
                             string value = pty.property.value;
 
-                            XmlDocument porpertyContent = new XmlDocument();
-                            porpertyContent.PreserveWhitespace = true;
-                            XmlElement xmlElement = porpertyContent.CreateElement(name, "http://www.ixvitor.evremex.fr/DefaultProcess/");
+                            XmlDocument propertyContent = new XmlDocument();
+                            propertyContent.PreserveWhitespace = true;
+                            XmlElement xmlElement = propertyContent.CreateElement(name, "http://www.ixvitor.evremex.fr/DefaultProcess/");
                             xmlElement.InnerText = value;
-                            porpertyContent.AppendChild(xmlElement);
+                            propertyContent.AppendChild(xmlElement);
 
 
-                            runSync.inputData = new runSyncInputData() { Any = (runSync.inputData?.Any ?? new XmlElement[0]).Append(porpertyContent.DocumentElement).ToArray() };
+                            runSync.inputData = new runSyncInputData() { Any = (runSync.inputData?.Any ?? new XmlElement[0]).Append(propertyContent.DocumentElement).ToArray() };
 
 
                         }
@@ -217,17 +217,17 @@ namespace obtaza
             Dictionary<XmlQualifiedName, string> requestHeaderContext = new Dictionary<XmlQualifiedName, string>();
 
 
-            requestHeaderContext[new XmlQualifiedName("currentUser", "http://fr.ixvitor.evremex/")] = "{ \"user\": " + JSONMarshaller.marshall(userInstance).ToString() + "}";
+            requestHeaderContext[new XmlQualifiedName("currentUser", "http://fr.ixvitor.evremex/")] = "{ \"user\": " + JSONMarshaller.marshall(userInstance) + "}";
             requestHeaderContext[new XmlQualifiedName("withoutThread", "http://fr.ixvitor.evremex/")] = "false";
             requestHeaderContext[new XmlQualifiedName("activateMonitoring", "http://fr.ixvitor.evremex/")] = "true";
             requestHeaderContext[new XmlQualifiedName("onlyCurrentUser", "http://fr.ixvitor.evremex/")] = runRequest.requestHeaderContext.onlyCurrentUser.ToString();
 
 
 
-            var responseonPromise = await SOAPSender.send(XMLMarshaller.marshall(runASync), rioxoAddress, "http://www.ixvitor.evremex.fr/DefaultProcess/runASync", requestHeaderContext);
-            string responseonPromiseBody = responseonPromise.OuterXml.ToString();
+            var responseOnPromise = await SOAPSender.send(XMLMarshaller.marshall(runASync), rioxoAddress, "http://www.ixvitor.evremex.fr/DefaultProcess/runASync", requestHeaderContext);
+            string responseOnPromiseBody = responseOnPromise.OuterXml;
 
-            var runASyncResponse = XMLMarshaller.unmarshall<runASyncResponse>(responseonPromiseBody);
+            var runASyncResponse = XMLMarshaller.unmarshall<runASyncResponse>(responseOnPromiseBody);
             return runASyncResponse.instanceId;
 
         }

@@ -83,7 +83,7 @@ namespace obtaza
             {
                 throw new Exception(response.StatusCode.ToString() + ": " + responseString);
             }
-            updateTaskResponse updateTaskResponse = JSONMarshaller.unmarshall<updateTaskResponse>(responseString);
+            JSONMarshaller.unmarshall<updateTaskResponse>(responseString);
             return true;
         }
     }

@@ -41,8 +41,8 @@ namespace obtaza
             getUsers getUsers = new getUsers();
 
             HTTPClientUtil.setHTTPHeader(client, user);
-            StringContent rsqv = new StringContent(JSONMarshaller.marshall(getUsers), System.Text.Encoding.UTF8, "application/json");
-            HttpResponseMessage httpResponse = await client.PostAsync(address + "/connector/todolist/getUsers", rsqv);
+            StringContent httpContent = new StringContent(JSONMarshaller.marshall(getUsers), System.Text.Encoding.UTF8, "application/json");
+            HttpResponseMessage httpResponse = await client.PostAsync(address + "/connector/todolist/getUsers", httpContent);
             string responseString = await httpResponse.Content.ReadAsStringAsync();
             if (httpResponse.StatusCode != HttpStatusCode.OK)
             {
@@ -64,8 +64,8 @@ namespace obtaza
 
             HTTPClientUtil.setHTTPHeader(client, this.user);
 
-            StringContent rsqv = new StringContent(JSONMarshaller.marshall(login), System.Text.Encoding.UTF8, "application/json");
-            HttpResponseMessage httpResponse = await client.PostAsync(address + "/connector/todolist/login", rsqv);
+            StringContent httpContent = new StringContent(JSONMarshaller.marshall(login), System.Text.Encoding.UTF8, "application/json");
+            HttpResponseMessage httpResponse = await client.PostAsync(address + "/connector/todolist/login", httpContent);
             string responseString = await httpResponse.Content.ReadAsStringAsync();
             if (httpResponse.StatusCode != HttpStatusCode.OK)
             {
@@ -87,8 +87,8 @@ namespace obtaza
 
 
 
-            StringContent rsqv = new StringContent(JSONMarshaller.marshall(logout), System.Text.Encoding.UTF8, "application/json");
-            HttpResponseMessage httpResponse = await client.PostAsync(address + "/connector/todolist/logout", rsqv);
+            StringContent httpContent = new StringContent(JSONMarshaller.marshall(logout), System.Text.Encoding.UTF8, "application/json");
+            HttpResponseMessage httpResponse = await client.PostAsync(address + "/connector/todolist/logout", httpContent);
             string responseString = await httpResponse.Content.ReadAsStringAsync();
             if (httpResponse.StatusCode != HttpStatusCode.OK)
             {

@@ -135,7 +135,7 @@ namespace obtaza_listeners
         public override void Run(message message)
         {
             JObject jsonResult = JObject.Parse(JSONMarshaller.unmarshall<fr_ixvitor_gind_websocket.getResult>(JObject.Parse(message.content)["getResult"].ToString()).jsonResult);
-            monitoringProcessInstanceProgressionEvent mpipe = JSONMarshaller.unmarshall<monitoringProcessInstanceProgressionEvent>(((JObject)JObject.Parse(((JObject)jsonResult["event"]).ToString())).ToString());
+            monitoringProcessInstanceProgressionEvent mpipe = JSONMarshaller.unmarshall<monitoringProcessInstanceProgressionEvent>(JObject.Parse(((JObject)jsonResult["event"]).ToString()).ToString());
             monitoringInstanceProgression m = JSONMarshaller.unmarshall<monitoringInstanceProgression>(((JObject)JObject.Parse(((JObject)jsonResult["event"]).ToString())[this.MethodNamePath]).ToString());
             mpipe.monitoringInstanceProgression = m;
             onReceiveMonitoringProcessInstanceProgressionEvent(mpipe);
